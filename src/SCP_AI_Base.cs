@@ -840,7 +840,7 @@ public class SCP_AI_Base : MonoBehaviour, IPointerClickHandler
         // Only enemy units leave a corpse and roll for loot. Player minions drop nothing.
         switch (AI_Alliance)
         {
-            case AI_Faction.faction_Player:
+            case AI_Faction.faction_Friendly:
                 break;
             case AI_Faction.faction_Enemy:
                 SCP_Corpse corpse = AI_Manager.corpseManager.Pull();
@@ -894,7 +894,7 @@ public class SCP_AI_Base : MonoBehaviour, IPointerClickHandler
         {
             switch (AI_Alliance)
             {
-                case AI_Faction.faction_Player:
+                case AI_Faction.faction_Friendly:
                     switch (AI_Type)
                     {
                         case AI_Types.type_Spear:
@@ -1022,7 +1022,7 @@ public class SCP_AI_Base : MonoBehaviour, IPointerClickHandler
         {
             switch (AI_Alliance)
             {
-                case AI_Faction.faction_Player:
+                case AI_Faction.faction_Friendly:
                     if (isSelected == setup)
                     {
                         DeselectMinion();

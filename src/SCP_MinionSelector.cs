@@ -20,7 +20,7 @@ public class SCP_MinionSelector : MonoBehaviour
         {
             SCP_AI_Base ai = collision.GetComponent<SCP_AI_Base>();
 
-            if(ai != null && ai.AI_Alliance == Alliance.Ally)
+            if(ai != null && ai.AI_Alliance == AI_Faction.faction_Friendly)
             {
                 if (!allCollidedAI.Contains(ai))
                     allCollidedAI.Add(ai);
@@ -31,7 +31,7 @@ public class SCP_MinionSelector : MonoBehaviour
     {
         SCP_AI_Base ai = collision.GetComponent<SCP_AI_Base>();
 
-        if (ai != null && ai.AI_Alliance == Alliance.Ally)
+        if (ai != null && ai.AI_Alliance == AI_Faction.faction_Friendly)
         {
             allCollidedAI.Remove(ai);
         }

@@ -21,12 +21,11 @@ public class SCP_TransitionManager : MonoBehaviour
         myTransitions[cTransition].StartFade();
     }
     /// <summary>
-    /// Loads the level once the index reaches Length - 2, so the last array entry never fades; with
-    /// 4 screens, only indices 0 to 2 play.
+    /// Loads the level once the last screen (index Length - 1) has faded.
     /// </summary>
     public void UpdateTransition()
     {
-        if(cTransition >= myTransitions.Length-2)
+        if(cTransition >= myTransitions.Length-1)
         {
             SceneManager.LoadScene(nextLevelName);
             return;
