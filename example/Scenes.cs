@@ -188,6 +188,7 @@ public static class Scenes
         SCP_Skill repel = Skill<SCP_Skill_Repel>("Repel", KeyCode.E, false, 6f, "Pushes everything away.", tooltipText,
             "myParticles", Particles("Wave", null), "ignoredLayers", new[] { PlayerLayer, MinionLayer });
         repel.gameObject.layer = RepelLayer;
+        repel.GetComponent<CircleCollider2D>().isTrigger = false;
         GameObject totem = Make("Totem");
         CircleCollider2D totemArea = totem.AddComponent<CircleCollider2D>();
         totemArea.isTrigger = true;
