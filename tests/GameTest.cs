@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -40,14 +39,7 @@ public abstract class GameTest
 
     protected static T Get<T>(object target, string field)
     {
-        for (System.Type type = target.GetType(); ; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                return (T)info.GetValue(target);
-            }
-        }
+        return (T)Program.Get(target, field);
     }
 
     protected static void Near(Vector3 expected, Vector3 actual, float within = 0.01f)
