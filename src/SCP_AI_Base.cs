@@ -796,7 +796,8 @@ public class SCP_AI_Base : MonoBehaviour, IPointerClickHandler
         canAttack = true;
         if (gameObject.activeInHierarchy)
         {
-            StartCoroutine(ChangeStateTimer(AI_Stats.AI_AfterAttackTimer));
+            if (currentCoroutine != null) StopCoroutine(currentCoroutine);
+            currentCoroutine = StartCoroutine(ChangeStateTimer(AI_Stats.AI_AfterAttackTimer));
         }
     }
 

@@ -73,7 +73,7 @@ public class SCP_EnemySpawner : MonoBehaviour
         // second timer.
         isSpawning = true;
         yield return new WaitForSeconds(timer);
-        SpawnEnemy();
         isSpawning = false;
+        SpawnEnemy();
     }
 }

@@ -15,8 +15,9 @@ public class SCP_ScreenFlash : MonoBehaviour
         imageAlpha = myImage.color.a;
     }
     /// <summary>
-    /// Alpha follows 1 - sin(t * pi/2) with t = elapsed / decreaseTime, so it starts at 1 and falls
-    /// fast near the end; with decreaseTime 1, at 0.5s alpha is about 0.29.
+    /// Alpha follows startAlpha * (1 - sin(t * pi/2)) with t = elapsed / decreaseTime, so it starts
+    /// at startAlpha and falls fast near the end; with decreaseTime 1, at 0.5s alpha is about 0.29
+    /// of startAlpha.
     /// </summary>
     private void Update()
     {
@@ -29,8 +30,7 @@ public class SCP_ScreenFlash : MonoBehaviour
             }
             float alpha = imageAlpha / decreaseTime;
 
-            // This curve always starts from 1, whatever startAlpha was passed to OnFlash.
-            myImage.color = new Color(myImage.color.r, myImage.color.g, myImage.color.b, 1 - Mathf.Sin(alpha * Mathf.PI * 0.5f));
+            myImage.color = new Color(myImage.color.r, myImage.color.g, myImage.color.b, startAlpha * (1 - Mathf.Sin(alpha * Mathf.PI * 0.5f)));
         }
     }
     /// <summary>

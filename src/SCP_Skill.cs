@@ -22,6 +22,7 @@ public class SCP_Skill : MonoBehaviour
     [SerializeField] private bool _isDependent;
 
     public bool isDependent {get { return _isDependent; } }
+    public bool isActivated {get { return activated; } }
 
     [SerializeField] private ParticleSystem particle_VFX;
 

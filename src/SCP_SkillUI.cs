@@ -29,9 +29,9 @@ public class SCP_SkillUI : MonoBehaviour, IPointerClickHandler, IPointerEnterHan
 
     public void OnPointerClick(PointerEventData data)
     {
-        // Only the left button fires, and it goes through ActivateSkill, which still applies the
-        // ready check.
-        if(data.button == PointerEventData.InputButton.Left)
+        // Only the left button fires a skill that is activated, and it goes through ActivateSkill,
+        // which still applies the ready check.
+        if(data.button == PointerEventData.InputButton.Left && mySkill.isActivated)
         {
             mySkill.ActivateSkill();
         }

@@ -45,6 +45,8 @@ public class SkillTests : GameTest
         SCP_Skill[] totems = { Find<SCP_Skill>("TotemSpeed"), Find<SCP_Skill>("TotemDefence"), Find<SCP_Skill>("TotemAttack") };
         Assert.Null(GameObject.Find("TotemSpeedIcon"));
         Do("press Alpha1");
+        Get<GameObject>(totems[0], "skillIcon").SetActive(true);
+        Do("click TotemSpeedIcon");
         Assert.Null(GameObject.Find("Totem"));
         Assert.True(Get<bool>(totems[0], "isReady"));
 

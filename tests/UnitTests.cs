@@ -201,6 +201,8 @@ public class UnitTests : GameTest
         List<SCP_Corpse> waiting = Get<List<SCP_Corpse>>(Manager.corpseManager, "waitingCorpses");
         Assert.Equal(7, waiting.Count);
         Assert.Equal(7, new HashSet<SCP_Corpse>(waiting).Count);
+        Do("call ScreenFlash OnFlash 0.5", "wait 0.02");
+        Assert.InRange(Find<Image>("ScreenFlash").color.a, 0.45f, 0.5f);
     }
 
     static bool Icon(SCP_MinionIndicator slot)
