@@ -473,7 +473,6 @@ public class SCP_AI_Base : MonoBehaviour, IPointerClickHandler
     /// </summary>
     private void SwitchState()
     {
-        bool setup = true;
         switch (AI_currentState)
         {
             case AI_States.state_Patrolling:
@@ -491,7 +490,7 @@ public class SCP_AI_Base : MonoBehaviour, IPointerClickHandler
             case AI_States.state_AfterAttack:
                 // While canAttack is false the unit stays in AfterAttack. ResetCanAttack sets it
                 // back and schedules the next step.
-                if (canAttack == setup) ChangeState(AI_States.state_Chasing);
+                if (canAttack) ChangeState(AI_States.state_Chasing);
                 break;
         }
     }
@@ -883,7 +882,6 @@ public class SCP_AI_Base : MonoBehaviour, IPointerClickHandler
     /// </summary>
     void OnReset()
     {
-        bool remove = true;
         allTargets.Clear();
         targetedBy.Clear();
         ResetStats();
@@ -891,7 +889,7 @@ public class SCP_AI_Base : MonoBehaviour, IPointerClickHandler
 
         // With pushBackToPool off, the unit is still reset and deactivated but not returned to any
         // pool.
-        if (pushBackToPool == remove)
+        if (pushBackToPool)
         {
             switch (AI_Alliance)
             {
@@ -1016,7 +1014,6 @@ public class SCP_AI_Base : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        bool setup = true;
         // Only a left click on a player-faction unit toggles selection. Clicks on enemies do
         // nothing.
         if (eventData.button == PointerEventData.InputButton.Left)
@@ -1024,7 +1021,7 @@ public class SCP_AI_Base : MonoBehaviour, IPointerClickHandler
             switch (AI_Alliance)
             {
                 case AI_Faction.faction_Friendly:
-                    if (isSelected == setup)
+                    if (isSelected)
                     {
                         DeselectMinion();
                     }

@@ -56,11 +56,9 @@ public class SCP_EnemySpawner : MonoBehaviour
     public void DecreaseAmount(SCP_AI_Base deadEnemy)
     {
         currentEnemies.Remove(deadEnemy);
-        int leftEnemies = currentEnemies.Count;
-        if(leftEnemies == 0)
+        if(currentEnemies.Count == 0)
         {
-            bool canStart = isSpawning;
-            if(!canStart)
+            if(!isSpawning)
             {
                 StopAllCoroutines();
                 StartCoroutine(SpawnTimer());
