@@ -451,9 +451,9 @@ public class SCP_AI_Base : MonoBehaviour, IPointerClickHandler
     /// z is forced to 0 so the distance and direction checks stay in the 2D plane. A stunned unit
     /// stores the point but does not leave the stun.
     /// </summary>
-    public void GoToOverride(Vector3 newTransform)
+    public void GoToOverride(Vector3 newPosition)
     {
-        position_GoToOverride = new Vector3(newTransform.x, newTransform.y, 0);
+        position_GoToOverride = new Vector3(newPosition.x, newPosition.y, 0);
         if (AI_currentState != AI_States.state_Stunned)
         {
             ChangeState(AI_States.state_GoToPositionOverride);
